@@ -3,8 +3,6 @@ using MIRIVO.Bg.CommonLib.BackgroundSysPipe;
 using MIRIVO.Cross.Sys;
 using System;
 using System.Collections.Concurrent;
-using System.IO;
-using System.IO.Pipes;
 using Xunit;
 
 namespace MIRIVO.CommonLib.Tests
@@ -49,12 +47,7 @@ namespace MIRIVO.CommonLib.Tests
         [Fact]
         public void MessageThatIsNoCommandDoesNotStopTheServer()
         {
-            using (var pipe = new NamedPipeClientStream(".", SysPipeServer.PipeName, PipeDirection.Out))
-            {
-                pipe.Connect(5000);
-                using (var writer = new StreamWriter(pipe))
-                    writer.Write("not a command");
-            }
+            BgApp.Program.Write("not a command");
             BgApp.Program.Send(Command.FetchProcessData, new PartialDisplaySettings { IsPartialDisplyOn = true, DimmingOpacity = 30 });
             Assert.Equal(30, Next().Content.DimmingOpacity);
         }

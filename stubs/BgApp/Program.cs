@@ -34,7 +34,11 @@ namespace BgApp
         /// </summary>
         public static void Send(Command command, object content)
         {
-            var message = JsonConvert.SerializeObject(new CommandEventArgs { Command = command, ContentType = content.GetType(), Content = content });
+            Write(JsonConvert.SerializeObject(new CommandEventArgs { Command = command, ContentType = content.GetType(), Content = content }));
+        }
+
+        public static void Write(string message)
+        {
             using (var pipe = new NamedPipeClientStream(".", SysPipeServer.PipeName, PipeDirection.Out))
             {
                 pipe.Connect(5000);
