@@ -71,10 +71,11 @@ namespace MIRIVO.Sys.PartialDisplay
                         StartDimming();
                         isFocusModeOn = true;
                     }
-                    dimWindow?.Dispatcher.InvokeAsync(() =>
+                    var window = dimWindow;
+                    window?.Dispatcher.InvokeAsync(() =>
                     {
                         // DimmingOpacity is a percentage, so 60 becomes an opacity of 0.6.
-                        dimWindow.mainGrid.Opacity = ((double)e.Content.DimmingOpacity) / 100.0;
+                        window.mainGrid.Opacity = ((double)e.Content.DimmingOpacity) / 100.0;
                     });
                 }
                 else
@@ -105,7 +106,7 @@ namespace MIRIVO.Sys.PartialDisplay
                     {
                         // Ends this thread's dispatcher loop when the window closes, so the thread
                         // exits.
-                        dimWindow.Dispatcher.InvokeShutdown();
+                        Dispatcher.CurrentDispatcher.InvokeShutdown();
                     };
                     //position
                     dimWindow.ShowOnScreen(internalScreenName);
@@ -132,14 +133,17 @@ namespace MIRIVO.Sys.PartialDisplay
 
         private void StopDimming()
         {
-            dimWindow?.Dispatcher.InvokeAsync(() =>
+            // The window is taken now: a newer overlay may be in dimWindow when the close runs.
+            var window = dimWindow;
+            window?.Dispatcher.InvokeAsync(() =>
             {
                 // Runs on the overlay's own thread, because the window can only be closed from the
                 // thread that created it.
-                dimWindow.Close();
-                dimWindow = null;
-                //removes hook, useful if the app doesn't need to run in the background
-                ShellEvent.Stop();
+                window.Close();
+                // dimWindow is cleared and the hook removed only if no newer overlay has replaced it.
+                if (Interlocked.CompareExchange(ref dimWindow, null, window) == window)
+                    //removes hook, useful if the app doesn't need to run in the background
+                    ShellEvent.Stop();
             });
 
             SysLoggingHelper.Log("MIRIVO.Sys.PartialDisplay.StopDimming()");
