@@ -56,32 +56,37 @@ namespace MIRIVO.Sys.PartialDisplay
         {
             SysLoggingHelper.Log(string.Format("PartialDisplay receives command'{0}', ContentType'{1}', Content'{2}'", e.Command, e.ContentType, e.Content));
 
-            if (e.Command == Command.FetchProcessData
-                && e.ContentType == typeof(PartialDisplaySettings))
+            // Takes the same lock as a rebuild, so a command can't interleave with its stop and
+            // start.
+            lock (processLock)
             {
-                // While the overlay exists, an "on" command only updates its opacity; the window
-                // is not rebuilt.
-                if (e.Content.IsPartialDisplyOn)
+                if (e.Command == Command.FetchProcessData
+                    && e.ContentType == typeof(PartialDisplaySettings))
                 {
-                    if (dimWindow == null)
+                    // While focus mode is on, an "on" command only updates the opacity; the window is
+                    // not rebuilt.
+                    if (e.Content.IsPartialDisplyOn)
                     {
-                        // StartDimming returns before its thread creates the window, so dimWindow
-                        // is usually still null at the next line and the opacity is not applied on
-                        // this first command.
-                        StartDimming();
-                        isFocusModeOn = true;
+                        if (!isFocusModeOn)
+                        {
+                            // StartDimming returns before its thread creates the window, so dimWindow
+                            // is usually still null at the next line and the opacity is not applied on
+                            // this first command.
+                            StartDimming();
+                            isFocusModeOn = true;
+                        }
+                        var window = dimWindow;
+                        window?.Dispatcher.InvokeAsync(() =>
+                        {
+                            // DimmingOpacity is a percentage, so 60 becomes an opacity of 0.6.
+                            window.mainGrid.Opacity = ((double)e.Content.DimmingOpacity) / 100.0;
+                        });
                     }
-                    var window = dimWindow;
-                    window?.Dispatcher.InvokeAsync(() =>
+                    else
                     {
-                        // DimmingOpacity is a percentage, so 60 becomes an opacity of 0.6.
-                        window.mainGrid.Opacity = ((double)e.Content.DimmingOpacity) / 100.0;
-                    });
-                }
-                else
-                {
-                    StopDimming();
-                    isFocusModeOn = false;
+                        StopDimming();
+                        isFocusModeOn = false;
+                    }
                 }
             }
         }
