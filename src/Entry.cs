@@ -70,16 +70,17 @@ namespace MIRIVO.Sys.PartialDisplay
                         if (!isFocusModeOn)
                         {
                             // StartDimming returns before its thread creates the window, so dimWindow
-                            // is usually still null at the next line and the opacity is not applied on
-                            // this first command.
+                            // is usually still null at the next line and the opacity of this first
+                            // command is applied only by ShellEvent, at the next activation.
                             StartDimming();
                             isFocusModeOn = true;
                         }
+                        // DimmingOpacity is a percentage, so 60 becomes an opacity of 0.6.
+                        ShellEvent.DimOpacity = ((double)e.Content.DimmingOpacity) / 100.0;
                         var window = dimWindow;
                         window?.Dispatcher.InvokeAsync(() =>
                         {
-                            // DimmingOpacity is a percentage, so 60 becomes an opacity of 0.6.
-                            window.mainGrid.Opacity = ((double)e.Content.DimmingOpacity) / 100.0;
+                            window.mainGrid.Opacity = ShellEvent.DimOpacity;
                         });
                     }
                     else

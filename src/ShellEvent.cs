@@ -11,10 +11,10 @@ namespace MIRIVO.Sys.PartialDisplay
         static IntPtr LastHandle;
 
         /// <summary>
-        /// Opacity used whenever an activated window is known; focus mode uses this in place of the
-        /// value the pipe command set.
+        /// Opacity used whenever an activated window is known: the value the last pipe command set,
+        /// 0.75 until one does.
         /// </summary>
-        const double dimOpacity = 0.75;
+        public static double DimOpacity { get; set; } = 0.75;
 
         const int SWP_NOSIZE = 0x0001;
         const int SWP_NOMOVE = 0x0002;
@@ -70,7 +70,7 @@ namespace MIRIVO.Sys.PartialDisplay
                     if (windowHandle == IntPtr.Zero)
                         DimWindow.SingleInstance.mainGrid.Opacity = 0;
                     else
-                        DimWindow.SingleInstance.mainGrid.Opacity = dimOpacity;
+                        DimWindow.SingleInstance.mainGrid.Opacity = DimOpacity;
 
                     LastHandle = windowHandle;
                     break;
