@@ -67,6 +67,8 @@ namespace MIRIVO.Sys.PartialDisplay
                     // not rebuilt.
                     if (e.Content.IsPartialDisplyOn)
                     {
+                        // DimmingOpacity is a percentage, so 60 becomes an opacity of 0.6.
+                        ShellEvent.DimOpacity = ((double)e.Content.DimmingOpacity) / 100.0;
                         if (!isFocusModeOn)
                         {
                             // StartDimming returns before its thread creates the window, so dimWindow
@@ -75,8 +77,6 @@ namespace MIRIVO.Sys.PartialDisplay
                             StartDimming();
                             isFocusModeOn = true;
                         }
-                        // DimmingOpacity is a percentage, so 60 becomes an opacity of 0.6.
-                        ShellEvent.DimOpacity = ((double)e.Content.DimmingOpacity) / 100.0;
                         var window = dimWindow;
                         window?.Dispatcher.InvokeAsync(() =>
                         {
