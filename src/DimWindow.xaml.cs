@@ -49,7 +49,7 @@ namespace MIRIVO.Sys.PartialDisplay
         public void ShowOnScreen(string screenName)
         {
             // Invoke blocks the caller until the move has finished on the window's thread.
-            this.Dispatcher.Invoke(new Action(() =>
+            Dispatcher.Invoke(() =>
             {
                 var screen = SWF.Screen.AllScreens.Where(s => s.DeviceName.Equals(screenName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                 if (screen == null)
@@ -60,12 +60,12 @@ namespace MIRIVO.Sys.PartialDisplay
                 // keeps it on the target screen.
                 WindowState = WindowState.Normal;
                 WindowHelper.MoveWindow(WindowHandle
-                    , (int)screen.WorkingArea.Left, (int)screen.WorkingArea.Top
-                    , (int)screen.WorkingArea.Width, (int)screen.WorkingArea.Height
+                    , screen.WorkingArea.Left, screen.WorkingArea.Top
+                    , screen.WorkingArea.Width, screen.WorkingArea.Height
                     , true);
                 WindowState = WindowState.Maximized;
                 Show();
-            }));
+            });
         }
     }
 }

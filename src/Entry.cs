@@ -68,7 +68,7 @@ namespace MIRIVO.Sys.PartialDisplay
                     if (e.Content.IsPartialDisplyOn)
                     {
                         // DimmingOpacity is a percentage, so 60 becomes an opacity of 0.6.
-                        ShellEvent.DimOpacity = ((double)e.Content.DimmingOpacity) / 100.0;
+                        ShellEvent.DimOpacity = e.Content.DimmingOpacity / 100.0;
                         if (!isFocusModeOn)
                         {
                             // StartDimming returns before its thread creates the window, so dimWindow
@@ -97,9 +97,9 @@ namespace MIRIVO.Sys.PartialDisplay
             var screens = System.Windows.Forms.Screen.AllScreens;
             // The first entry of AllScreens is taken as the built-in screen; only that screen is
             // dimmed.
-            var internalScreenName = screens[0].DeviceName.ToString();
+            var internalScreenName = screens[0].DeviceName;
 
-            var thread = new Thread(new ThreadStart(() =>
+            var thread = new Thread(() =>
             {
                 try
                 {
@@ -129,7 +129,7 @@ namespace MIRIVO.Sys.PartialDisplay
                 {
                     SysLoggingHelper.Log(string.Format("MIRIVO.Sys.PartialDisplay.StartDimming(): {0}", ex));
                 }
-            }));
+            });
             // WPF windows need an STA thread.
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
