@@ -50,11 +50,8 @@ namespace MIRIVO.Sys.PartialDisplay
         {
             if (msg == _shellHookMsg)
             {
-                var shellEvent = ShellEvents.Unknown;
                 // wParam holds the shell event code and lParam the window handle it refers to.
-                shellEvent = (ShellEvents)wParam;
-
-                _HookProc(shellEvent, lParam);
+                _HookProc((ShellEvents)wParam, lParam);
             }
             // Returning zero without setting handled lets the message pass on to other handlers.
             return IntPtr.Zero;
